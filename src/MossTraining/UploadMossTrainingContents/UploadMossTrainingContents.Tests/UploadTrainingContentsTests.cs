@@ -7,72 +7,58 @@ namespace Microsoft.ShaepointTrainingKit.Tools
 {
     public class UploadTrainingContentsTests
     {
-        static readonly string Projects = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+        static readonly string Projects = AppContext.BaseDirectory + "../../../../";
+        const string Catalog = "hive/template/features/MossTraining/catalog/";
 
-        // Runs the built exe under Mono in a new folder, as the README does; a hive is registered through the stub when given.
-        static int Run(string folder, string hive, params string[] args)
+        // Starts a program in folder as the README does, with Mono's registry kept in that folder.
+        static int Start(string folder, string program, params string[] args)
         {
-            string registry = Path.Combine(folder, "registry");
-            if (hive != null)
-                Start("sh", folder, registry, Path.Combine(Projects, "../../../stubs/register-sharepoint12.sh"), hive);
-            return Start("mono", folder, registry,
-                Path.Combine(Projects, "UploadMossTrainingContents/bin/Debug/net48/UploadMossTrainingContents.exe"), args);
-        }
-
-        static int Start(string program, string folder, string registry, string file, params string[] args)
-        {
-            var info = new ProcessStartInfo(program) { WorkingDirectory = folder };
-            info.ArgumentList.Add(file);
-            foreach (string arg in args)
-                info.ArgumentList.Add(arg);
-            info.Environment["MONO_REGISTRY_PATH"] = registry;
+            var info = new ProcessStartInfo(program, args) { WorkingDirectory = folder };
+            info.Environment["MONO_REGISTRY_PATH"] = folder + "/registry";
             info.Environment["MONO_IOMAP"] = "all";
             using var process = Process.Start(info);
             process.WaitForExit();
             return process.ExitCode;
         }
 
-        static string NewFolder(params string[] files)
+        // Makes a folder holding files, each with its own path as its text, registers its hive when asked, and runs the exe there.
+        static string Upload(bool hive, string[] files, params string[] args)
         {
-            string folder = Directory.CreateTempSubdirectory().FullName;
+            string folder = Directory.CreateTempSubdirectory().FullName + "/";
             foreach (string file in files)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
-                File.WriteAllText(Path.Combine(folder, file), file);
+                Directory.CreateDirectory(Path.GetDirectoryName(folder + file));
+                File.WriteAllText(folder + file, file);
             }
+            if (hive)
+                Start(folder, "sh", Projects + "../../../stubs/register-sharepoint12.sh", "hive");
+            Assert.Equal(0, Start(folder, "mono", [Projects + "UploadMossTrainingContents/bin/Debug/net48/UploadMossTrainingContents.exe", .. args]));
             return folder;
         }
 
         [Fact]
-        public void CopiesContentFilesAndSubfolderFilesFlatIntoTheHiveCatalog()
+        public void CopiesContentFilesAndSubfolderFilesIntoTheHiveCatalog()
         {
-            string folder = NewFolder("Content/top.txt", "Content/lab1/sub.txt");
+            string folder = Upload(true, ["Content/top.txt", "Content/lab1/sub.txt"]);
 
-            Assert.Equal(0, Run(folder, Path.Combine(folder, "hive")));
-
-            string catalog = Path.Combine(folder, "hive/template/features/MossTraining/catalog");
-            Assert.Equal("Content/top.txt", File.ReadAllText(Path.Combine(catalog, "top.txt")));
-            Assert.Equal("Content/lab1/sub.txt", File.ReadAllText(Path.Combine(catalog, "sub.txt")));
+            Assert.Equal("Content/top.txt", File.ReadAllText(folder + Catalog + "top.txt"));
+            Assert.Equal("Content/lab1/sub.txt", File.ReadAllText(folder + Catalog + "sub.txt"));
         }
 
         [Fact]
         public void CopiesTheFolderGivenAsArgumentOverwritingTheCatalog()
         {
-            string folder = NewFolder("Mine/top.txt", "hive/template/features/MossTraining/catalog/top.txt");
+            string folder = Upload(true, ["Mine/top.txt", Catalog + "top.txt"], "Mine");
 
-            Assert.Equal(0, Run(folder, Path.Combine(folder, "hive"), "Mine"));
-
-            Assert.Equal("Mine/top.txt", File.ReadAllText(Path.Combine(folder, "hive/template/features/MossTraining/catalog/top.txt")));
+            Assert.Equal("Mine/top.txt", File.ReadAllText(folder + Catalog + "top.txt"));
         }
 
         [Fact]
         public void FallsBackToTheCurrentFolderWithNoSharePointRegistered()
         {
-            string folder = NewFolder("Content/top.txt");
+            string folder = Upload(false, ["Content/top.txt"]);
 
-            Assert.Equal(0, Run(folder, null));
-
-            Assert.True(File.Exists(Path.Combine(folder, "MossTraining/catalog/top.txt")));
+            Assert.True(File.Exists(folder + "MossTraining/catalog/top.txt"));
         }
     }
 }
