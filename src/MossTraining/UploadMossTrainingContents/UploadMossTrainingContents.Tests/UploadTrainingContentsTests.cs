@@ -39,7 +39,7 @@ namespace Microsoft.ShaepointTrainingKit.Tools
         [Fact]
         public void CopiesContentFilesAndSubfolderFilesIntoTheHiveCatalog()
         {
-            string folder = Upload(true, ["Content/top.txt", "Content/lab1/sub.txt"]);
+            string folder = Upload(true, ["Content/top.txt", "Content/lab1/sub.txt", "hive/template/features/MossTraining/feature.xml"]);
 
             Assert.Equal("Content/top.txt", File.ReadAllText(folder + Catalog + "top.txt"));
             Assert.Equal("Content/lab1/sub.txt", File.ReadAllText(folder + Catalog + "sub.txt"));

@@ -39,7 +39,7 @@ namespace Microsoft.ShaepointTrainingKit.Tools
             string finalMossTrainingFolder =
                 Path.Combine(featureFolderLocation, MOSS_TRAINING_FEATURE_FOLDER);
 
-            if (!Directory.Exists(finalMossTrainingFolder))
+            if (!Directory.Exists(Path.Combine(finalMossTrainingFolder, MOSS_TRAINING_CONTENT_FOLDER)))
             {
                 DirectoryInfo trainingDir =
                     Directory.CreateDirectory(finalMossTrainingFolder);
