@@ -21,7 +21,7 @@ namespace Microsoft.ShaepointTrainingKit.Tools
             return process.ExitCode;
         }
 
-        // Makes a folder holding files, each with its own path as its text, registers its hive when asked, and runs the exe there.
+        // Makes a folder holding files, each with its own path as its text, registers its hive when asked, and runs the exe there; it fails with no hive.
         static string Upload(bool hive, string[] files, params string[] args)
         {
             string folder = Directory.CreateTempSubdirectory().FullName + "/";
@@ -32,7 +32,7 @@ namespace Microsoft.ShaepointTrainingKit.Tools
             }
             if (hive)
                 Start(folder, "sh", Projects + "../../../stubs/register-sharepoint12.sh", "hive");
-            Assert.Equal(0, Start(folder, "mono", [Projects + "UploadMossTrainingContents/bin/Debug/net48/UploadMossTrainingContents.exe", .. args]));
+            Assert.Equal(hive ? 0 : 1, Start(folder, "mono", [Projects + "UploadMossTrainingContents/bin/Debug/net48/UploadMossTrainingContents.exe", .. args]));
             return folder;
         }
 
@@ -54,11 +54,11 @@ namespace Microsoft.ShaepointTrainingKit.Tools
         }
 
         [Fact]
-        public void FallsBackToTheCurrentFolderWithNoSharePointRegistered()
+        public void FailsWithNoSharePointRegistered()
         {
             string folder = Upload(false, ["Content/top.txt"]);
 
-            Assert.True(File.Exists(folder + "MossTraining/catalog/top.txt"));
+            Assert.False(Directory.Exists(folder + "MossTraining"));
         }
     }
 }

@@ -33,6 +33,11 @@ namespace Microsoft.ShaepointTrainingKit.Tools
                 localContentFolder = args[0];
 
             string featureFolderLocation = GetMossFeaturePath();
+            if (featureFolderLocation.Length == 0)
+            {
+                Console.Error.WriteLine("SharePoint 12 is not installed: no Location under HKLM\\" + MOSSHOMEREGKEY);
+                return 1;
+            }
 
 
             #region Create initial destination deployment directory(s).
