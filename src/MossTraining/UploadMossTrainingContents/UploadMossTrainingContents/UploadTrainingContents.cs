@@ -49,9 +49,9 @@ namespace Microsoft.ShaepointTrainingKit.Tools
                 DirectoryInfo trainingDir =
                     Directory.CreateDirectory(finalMossTrainingFolder);
 
-                string CONTENTFOLDER = Path.Combine(trainingDir.FullName,
+                string contentFolder = Path.Combine(trainingDir.FullName,
                     MOSS_TRAINING_CONTENT_FOLDER);
-                Directory.CreateDirectory(CONTENTFOLDER);
+                Directory.CreateDirectory(contentFolder);
 
             }
             #endregion
@@ -82,13 +82,13 @@ namespace Microsoft.ShaepointTrainingKit.Tools
             }
 
 
-            string[] files1 = Directory.GetFiles(uploadFrom);
-            if ((files1 != null) && (files1.Length > 0))
+            string[] topLevelFiles = Directory.GetFiles(uploadFrom);
+            if ((topLevelFiles != null) && (topLevelFiles.Length > 0))
             {
-                for (int f = 0; f < files1.Length; f++)
+                for (int f = 0; f < topLevelFiles.Length; f++)
                 {
-                    string fileToCopy = Path.GetFileName(files1[f]);
-                    File.Copy(files1[f], Path.Combine(uploadTo, fileToCopy), true);
+                    string fileToCopy = Path.GetFileName(topLevelFiles[f]);
+                    File.Copy(topLevelFiles[f], Path.Combine(uploadTo, fileToCopy), true);
                 }
             }
 
